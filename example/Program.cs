@@ -1,4 +1,4 @@
-// The host's part: fills the module and the catalog, runs the module's load, then loads two items.
+// Does the host's part, as the README's command runs it.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -19,6 +19,7 @@ Console.WriteLine(JsonConvert.SerializeObject(damagers, Formatting.Indented, new
 
 Item held = LoadItem(true);
 Item free = LoadItem(false);
+free.flyDirRef = new Transform { forward = new Vector3 { y = 0.6f, z = 0.8f } };
 for (int frame = 0; frame < 3; frame++)
 {
     held.gameObject.SendMessage("Update");

@@ -134,7 +134,7 @@ namespace ButterStabs
             if (Item.isPenetrating && !Item.isGripped)
             {
                 if(Item.flyDirRef != null)
-                    Item.rb.AddForce(Item.flyDirRef.position * ConstantPierceForce);
+                    Item.rb.AddForce(Item.flyDirRef.forward * ConstantPierceForce);
                 else
                     Item.rb.AddForce(Item.transform.right * ConstantPierceForce);
             }

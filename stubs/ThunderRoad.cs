@@ -1,5 +1,4 @@
-// Stand-in for the game's ThunderRoad assembly, which is not rebuilt here: only the members the
-// ButterStabs module reads or sets.
+// Stand-in for the game's ThunderRoad assembly: only the members the ButterStabs module uses.
 using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -23,7 +22,7 @@ namespace ThunderRoad
 
         public static List<CatalogData> GetDataList(Category category) => dataLists[(int)category];
 
-        // The lists hold the edited objects themselves, so there is nothing to rebuild.
+        // Nothing to rebuild: the lists hold the edited objects.
         public static void Refresh() { }
     }
 
@@ -32,12 +31,7 @@ namespace ThunderRoad
         public string id;
     }
 
-    public enum DamageType
-    {
-        Pierce,
-        Slash,
-        Blunt
-    }
+    public enum DamageType { Pierce, Slash, Blunt }
 
     public class DamageModifierData
     {

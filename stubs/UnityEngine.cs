@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine, which is not rebuilt here: only the members the ButterStabs
-// module calls, enough to run it outside the game. A host calls SendMessage("Update") for a frame.
+// Stand-in for the Unity engine: only the members the ButterStabs module uses, and SendMessage,
+// with which a host runs each component's Update for a frame.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -22,8 +22,8 @@ namespace UnityEngine
 
     public class Transform
     {
-        public Vector3 position;
         public Vector3 right = new Vector3 { x = 1 };
+        public Vector3 forward = new Vector3 { z = 1 };
     }
 
     public class Rigidbody
