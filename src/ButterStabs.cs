@@ -84,7 +84,7 @@ namespace ButterStabs
                             }
                         }
                     }
-                    else if (damager.dismembermentAllowed)
+                    if (damager.dismembermentAllowed)
                     {
                         if (ButteryDismember)
                         {
@@ -105,7 +105,8 @@ namespace ButterStabs
             // every item loaded afterwards.
             ItemPatch.ConstantPierce = ConstantPierce;
             ItemPatch.ConstantPierceForce = ConstantPierceForce;
-            new Harmony("ButterStabsPatch").PatchAll();
+            if (!Harmony.HasAnyPatches("ButterStabsPatch"))
+                new Harmony("ButterStabsPatch").PatchAll();
             return base.OnLoadCoroutine();
         }
     }

@@ -28,7 +28,6 @@ namespace ThunderRoad
 
     public class CatalogData
     {
-        public string id;
     }
 
     public enum DamageType { Pierce, Slash, Blunt }

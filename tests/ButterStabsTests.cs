@@ -46,7 +46,7 @@ public class ButterStabsTests : IDisposable
         DamagerData damager = Load(Module(true), type);
         Assert.Equal((damper, damper + 1, damper + 2), (damager.penetrationDamper, damager.penetrationHeldDamperIn, damager.penetrationHeldDamperOut));
         Assert.Equal(new[] { material }, damager.damageModifierData.collisions[0].targetMaterialIds);
-        Assert.Equal(9, damager.dismembermentMinVelocity);
+        Assert.Equal(7, damager.dismembermentMinVelocity);
     }
 
     [Fact]
@@ -75,6 +75,7 @@ public class ButterStabsTests : IDisposable
     [InlineData(false)]
     public void ConstantPiercePushesEmbeddedFreeItemsAlongTheirFlyDirectionEachFrame(bool on)
     {
+        Load(Module(on), DamageType.Pierce);
         Load(Module(on), DamageType.Pierce);
         Item[] items = new Item[4];
         for (int i = 0; i < 4; i++)
