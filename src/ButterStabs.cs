@@ -36,9 +36,8 @@ namespace ButterStabs
         public override IEnumerator OnLoadCoroutine()
         {
             Debug.Log("Butter Stabs has loaded!");
-            foreach(CatalogData item in Catalog.GetDataList(Catalog.Category.Damager))
+            foreach(DamagerData damager in Catalog.GetDataList(Catalog.Category.Damager))
             {
-                DamagerData damager = (DamagerData)item;
                 if (damager.penetrationAllowed)
                 {
                     if (damager.damageModifierData.damageType == DamageType.Pierce)
