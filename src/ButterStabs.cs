@@ -96,7 +96,7 @@ namespace ButterStabs
                         }
                     }
                 }
-            };
+            }
             // Runs after every damager is edited so the catalog picks up the changed values.
             Catalog.Refresh();
 
